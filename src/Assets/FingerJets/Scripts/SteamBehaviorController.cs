@@ -1,0 +1,6 @@
+using UnityEngine;
+using UnityEngine.Serialization;
+
+public class SteamBehaviorController : MonoBehaviour {
+	static float origTimeScale = 1f;
+}

@@ -1,0 +1,9 @@
+using UnityEngine;
+
+public class FreePlayController : MonoBehaviour {
+	private void Start ()
+	{
+		var gc = GameController.GetInstance();
+		gc.HUDEnabled = false;
+	}
+}

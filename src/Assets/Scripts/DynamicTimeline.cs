@@ -1,0 +1,8 @@
+using UnityEngine;
+using UnityEngine.Events;
+using UnityEngine.Playables;
+using UnityEngine.Timeline;
+
+public class DynamicTimeline : MonoBehaviour
+{
+}
