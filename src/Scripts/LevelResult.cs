@@ -1,4 +1,10 @@
 using UnityEngine;
+
+public enum LevelResultTrophy
+{
+	BRONZE, SILVER, GOLD
+}
+
 public static class LevelResultTrophyExtension
 {
    public static string COLOR_GOLD = "#C8D05AFF";
@@ -33,7 +39,7 @@ public static class LevelResultTrophyExtension
 }
 
 [System.Serializable]
-public class LevelResult
+public partial class LevelResult
 {
 	public string scene_name;
 	public float time;

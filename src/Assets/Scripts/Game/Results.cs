@@ -1,25 +1,7 @@
 using UnityEngine;
 
-[System.Serializable]
-public class LevelResult {
+public partial class LevelResult {
 	public string level_name;
-
-	public float time;
-
-	public float fuel;
-
-	public int coins;
-
-	public LevelResultTrophy trophy;
-
-	public LevelResult(string name, float time, int coins, float fuel){
-
-		trophy = LevelResultTrophy.GOLD;
-		this.level_name = name;
-		this.time = time;
-		this.coins = coins;
-		this.fuel = fuel;
-	}
 
 	public void setResult(float time, int coins, float fuel){
 		this.time = time;

@@ -21,6 +21,7 @@ public class TutorialController : MonoBehaviour
 		gc = GameController.GetInstance();
 		cc = gc.gameObject.GetComponentInChildren<CameraController>();
 		gc.tutorialMode = true;
+		GameController.Mode = GameController.GameMode.TUTORIAL;
 		FingerJetsPrefs.TutorialLaunched = true;
 	}
 
@@ -79,6 +80,11 @@ public class TutorialController : MonoBehaviour
 	{
 		if (activeChillin == null) return;
 		activeChillin.SetActive(true);
+	}
+
+	public void RememberTutorialClosed()
+	{
+		FingerJetsPrefs.TutorialCompleted = true;
 	}
 
 	public void SwitchChild(GameObject child)

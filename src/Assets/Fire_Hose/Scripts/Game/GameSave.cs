@@ -5,7 +5,18 @@ using UnityEngine;
 
 public enum FJStat {
     TIMES_OPENED,
-    TIMES_RESTARTED
+    TIMES_RESTARTED,
+    GAMES_PLAYED,
+    PLAY_TIME,
+    FUEL_COLLECTED,
+    FUEL_USED,
+    TIMES_LANDED,
+    TIMES_SHOCKED,
+    TIMES_SHATTERED,
+    TIMES_EXPLODED,
+    PENDULUMS_BURNED,
+    COINS_COLLECTED,
+    GOLD_LEVEL_RESULTS
 };
 
 [System.Serializable]

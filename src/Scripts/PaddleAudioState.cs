@@ -1,0 +1,12 @@
+public enum PaddleAudioState
+{
+    STOPPED,
+    PLAYING,
+    STOPPING
+}
+
+public enum PaddleAudioPlayState
+{
+    STARTING,
+    LOOPING
+}
