@@ -43,7 +43,7 @@ namespace FingerJets.Play
         static MenuLevelButton LevelButton(string name, Transform parent, bool challenge)
         {
             var go = UI(name, parent);
-            Label("Name", go.transform, name);
+            go.Add<TextMeshProUGUI>(t => t.text = name);
             var button = go.Add<Button>(b => b.interactable = false);
             var mlb = go.Add<MenuLevelButton>(m =>
             {
@@ -126,6 +126,7 @@ namespace FingerJets.Play
             var adFree = UI("AdFree", start.transform).Add<AdFreeToggle>(a =>
             {
                 a.TheIAPButton = iap;
+                a.DisableIfAdFree = true;
                 a.AdStatus = Label("AdStatus", a.transform);
             });
             adFree.gameObject.Add<Toggle>().onValueChanged.AddListener(adFree.OnCheckboxChanged);
@@ -178,7 +179,6 @@ namespace FingerJets.Play
                 Button("Casual", selector.transform, phaseSelector.ShowCasual, "LEVELS");
             }
             var back = Button("WorldBack", world.transform, () => mc.SwitchMenuCanvas(start), "BACK");
-            back.gameObject.Add<ButtonPressOnKey>();
             world.Add<ChapterScrollOnCancel>(c => c.exitButton = back);
             var pages = UI("Pages", world.transform);
             pages.Add<PageButtons>(p =>
@@ -196,7 +196,9 @@ namespace FingerJets.Play
             });
 
             // Options
-            var optionList = UI("OptionList", UI("OptionScroll", options.transform).Add<ScrollRect>().transform);
+            var optionScroll = UI("OptionScroll", options.transform);
+            ((RectTransform)optionScroll.transform).sizeDelta = new Vector2(400, 100);
+            var optionList = UI("OptionList", optionScroll.Add<ScrollRect>().transform);
             optionList.Add<VerticalLayoutGroup>();
             optionList.Add<AutoHeight>();
             var handler = options.Add<OptionsHandler>(o =>
@@ -207,7 +209,11 @@ namespace FingerJets.Play
                 o.musicSlider = Slider("Music", optionList.transform, 0, 1, o.OnMusicChanged);
                 o.fpsToggle = Toggle("ShowFPS", optionList.transform, o.OnShowFPSChanged);
             });
-            foreach (Transform option in optionList.transform) option.gameObject.Add<AutoHeightOption>();
+            foreach (Transform option in optionList.transform)
+            {
+                option.gameObject.Add<AutoHeightOption>();
+                option.localPosition = new Vector3(0, 35 - 30 * option.GetSiblingIndex(), 0);
+            }
             Button("OptionsBack", options.transform, () => mc.SwitchMenuCanvas(start), "BACK").gameObject.Add<ButtonPressOnKey>();
             Label("FPS", root, "60 FPS").gameObject.Add<FPSPrefController>();
 
@@ -506,7 +512,12 @@ namespace FingerJets.Play
         {
             var gc = Game();
             var paddle = GameObject.FindWithTag("Paddle").GetComponent<PaddleState>();
-            Obj("Ready", gc.HUD.transform.parent).Add<EventHelper>(e => e.OnPlay.AddListener(() => e.gameObject.SetActive(false)));
+            var ready = Label("Ready", gc.HUD.transform.parent);
+            ready.gameObject.Add<EventHelper>(e =>
+            {
+                e.OnTimelineStarted.AddListener(() => ready.text = "GET READY");
+                e.OnPlay.AddListener(() => e.gameObject.SetActive(false));
+            });
             Obj("ChallengeBadge", gc.HUD.transform.parent).Add<ModeButton>(m => m.Mode = GameController.GameMode.CHALLENGE);
 
             // Intro: while the timeline plays, its activation track holds the paddle's input disabler active
