@@ -385,7 +385,7 @@ namespace FingerJets.Play
             var close = Cam("CloseCam");
             close.gameObject.Add<PerfectPixel>(p =>
             {
-                p.referenceOrthographicSize = 9;
+                p.referenceOrthographicSize = 360;
                 p.referencePixelsPerUnit = 32;
                 p.overrides = new List<PerfectOverride> { new PerfectOverride { referenceOrthographicSize = 720, referencePixelsPerUnit = 16 } };
             });
@@ -497,6 +497,7 @@ namespace FingerJets.Play
             });
             Obj("RadarMaster", t).Add<RadarMaster>(r => r.Prefab = radar.transform);
             Obj("IntroInputDisabler", t, null, false).Add<PlayerInputDisabler>();
+            foreach (var part in paddle.GetComponentsInChildren<Transform>(true)) part.gameObject.layer = PaddleLayer;
         }
 
         static GameObject Pickup(string name, string tag, Vector3 position, Transform parent = null)
@@ -528,30 +529,33 @@ namespace FingerJets.Play
             intro.Add<PlayableDirector>(d => d.playableAsset = timeline);
             intro.Add<TimelineSkipper>(s => s.skips = new[] { 1.5f, 3f });
 
-            // Landing pad
-            var pad = Obj("Pad1");
-            pad.transform.position = new Vector3(10, -5, 0);
-            var padObject = Obj("pad", pad.transform, "Finish");
-            padObject.Collider();
-            padObject.Add<Animator>();
-            padObject.Add<SpriteRenderer>();
-            padObject.Add<SpriteShatter.Shatter>();
-            Obj("bg", padObject.transform);
-            Obj("light", padObject.transform, "LandingLight");
-            var lander = padObject.Add<LandingController>(l =>
+            // Landing pads
+            foreach (var x in new[] { 10, -10 })
             {
-                l.normal = new Sprite { name = "pad" };
-                l.done = new Sprite { name = "pad_done" };
-                l.landedNoise = Audio(padObject, 1f);
-                l.text = OldLabel("PadText", gc.HUD.transform);
-                l.landingTexts = new List<LandingText> { new LandingText { StateName = "Landing", Text = "HOLD IT" } };
-                l.landingMask = 1 << PaddleLayer;
-                l.Direction = LandingController.PadDirection.NORMAL;
-            });
-            Host.Validate(lander);
-            var landerCam = Obj("lander cam", pad.transform);
-            landerCam.Add<CinemachineConfiner>();
-            landerCam.Add<CinemachineVirtualCamera>();
+                var pad = Obj(x > 0 ? "Pad1" : "Pad2");
+                pad.transform.position = new Vector3(x, -5, 0);
+                var padObject = Obj(x > 0 ? "pad" : "pad2", pad.transform, "Finish");
+                padObject.Collider();
+                padObject.Add<Animator>();
+                padObject.Add<SpriteRenderer>();
+                padObject.Add<SpriteShatter.Shatter>();
+                Obj("bg", padObject.transform);
+                Obj("light", padObject.transform, "LandingLight");
+                var lander = padObject.Add<LandingController>(l =>
+                {
+                    l.normal = new Sprite { name = "pad" };
+                    l.done = new Sprite { name = "pad_done" };
+                    l.landedNoise = Audio(padObject, 1f);
+                    l.text = OldLabel("PadText", gc.HUD.transform);
+                    l.landingTexts = new List<LandingText> { new LandingText { StateName = "Landing", Text = "HOLD IT" } };
+                    l.landingMask = 1 << PaddleLayer;
+                    l.Direction = LandingController.PadDirection.NORMAL;
+                });
+                Host.Validate(lander);
+                var landerCam = Obj("lander cam", pad.transform);
+                landerCam.Add<CinemachineConfiner>();
+                landerCam.Add<CinemachineVirtualCamera>();
+            }
 
             for (int i = 0; i < 5; i++) Pickup("Coin" + (i + 1), "Coin", new Vector3(2 * i, 3, 0));
             Pickup("Fuel", "Fuel", new Vector3(-3, 3, 0));

@@ -39,7 +39,7 @@ namespace UnityEngine
             if ((constraints & RigidbodyConstraints2D.FreezePositionX) != 0) velocity.x = 0;
             if ((constraints & RigidbodyConstraints2D.FreezePositionY) != 0) velocity.y = 0;
             if ((constraints & RigidbodyConstraints2D.FreezeRotation) != 0) angularVelocity = 0;
-            transform.position += (Vector3)(velocity * dt);
+            if (velocity.sqrMagnitude > 0) transform.position += (Vector3)(velocity * dt);
             if (angularVelocity != 0) transform.rotation = transform.rotation * Quaternion.Euler(0, 0, angularVelocity * dt);
         }
     }

@@ -97,10 +97,11 @@ namespace FingerJets.Tests
         protected static PaddleState Paddle => GameObject.FindWithTag("Paddle").GetComponent<PaddleState>();
         protected static GameController Game => GameController.GetInstance();
 
-        // Runs frames until the scene has changed to the one named (a load takes a few frames and the transition).
+        // Runs frames until the scene named is loaded anew (a load takes a few frames and the transition).
         protected static void WaitForScene(string scene)
         {
-            for (int i = 0; i < 600 && UnityEngine.SceneManagement.SceneManager.GetActiveScene().name != scene; i++) Host.Frame();
+            var old = Host.ActiveObjects().First(o => o.name != "BGMusic");
+            for (int i = 0; i < 600 && old; i++) Host.Frame();
             Xunit.Assert.Equal(scene, UnityEngine.SceneManagement.SceneManager.GetActiveScene().name);
             Host.Frame();
         }
@@ -124,11 +125,15 @@ namespace FingerJets.Tests
             Xunit.Assert.Equal(GameState.PLAYING, Game.gameState);
         }
 
-        // The paddle holds still on a landing pad for its 2 s.
-        protected static void Land(string pad = "pad")
+        // The paddle holds still on each landing pad for its 2 s.
+        protected static void Land()
         {
-            Host.Touch(Paddle.gameObject, Find(pad));
-            Host.Run(3f);
+            foreach (var pad in new[] { "pad", "pad2" })
+            {
+                Host.Touch(Paddle.gameObject, Find(pad));
+                Host.Run(3f);
+                Host.Leave(Paddle.gameObject, Find(pad));
+            }
         }
     }
 }

@@ -15,7 +15,7 @@ namespace FingerJets.Tests
             Start();
             var kept = SaveData.Save.GetLevelResult("level_1_1");
             Assert.NotNull(kept);
-            Assert.InRange(kept.time, 1.4f, 5f);
+            Assert.InRange(kept.time, 5f, 8f);
             Assert.Equal(1, SaveData.Save.GetNumberStatTotal(FJStat.GAMES_PLAYED));
         }
     }
