@@ -586,6 +586,7 @@ namespace FingerJets.Play
             ambience.Add<QueueAudioClip>(q =>
             {
                 q.audioSourceIntro = Audio("AmbienceIntro", ambience.transform, 1f);
+                q.audioSourceIntro.playOnAwake = true;
                 q.audioSourceLoop = Audio("AmbienceLoop", ambience.transform, 2f, true);
             });
 

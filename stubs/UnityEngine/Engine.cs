@@ -414,6 +414,8 @@ namespace UnityEngine
             Time.unscaledDeltaTime = dt;
             Time.realtimeSinceStartup += dt;
             var scaled = dt * Time.timeScale;
+            var actions = nextFrame.ToList();
+            nextFrame.Clear();
             Starts();
             fixedAccumulator += scaled;
             while (fixedAccumulator >= Time.fixedDeltaTime - 1e-6f)
@@ -438,8 +440,6 @@ namespace UnityEngine
                 invokes.Remove(inv);
                 if (!inv.owner.destroyed) Call(inv.owner, inv.method);
             }
-            var actions = nextFrame.ToList();
-            nextFrame.Clear();
             foreach (var a in actions) Run(a);
             var due = destroys.Where(d => d.Value <= Time.time).ToList();
             foreach (var d in due) destroys.Remove(d);
