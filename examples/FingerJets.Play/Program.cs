@@ -89,7 +89,7 @@ namespace FingerJets.Play
             return null;
         }
 
-        // The screen: the scene, each active object holding a text, the active panels and the buttons to click.
+        // The screen: the scene, each active object holding a text (or a toggle, a slider), the active panels and the buttons.
         public static void Show()
         {
             var objects = Host.ActiveObjects();
@@ -97,6 +97,8 @@ namespace FingerJets.Play
             foreach (var go in objects)
             {
                 var text = go.GetComponent<TMP_Text>()?.text ?? go.GetComponent<Text>()?.text;
+                if (go.GetComponent<Toggle>() != null) text = go.GetComponent<Toggle>().isOn ? "on" : "off";
+                if (go.GetComponent<Slider>() != null) text = go.GetComponent<Slider>().value.ToString("0.00", CultureInfo.InvariantCulture);
                 if (!string.IsNullOrEmpty(text)) Console.WriteLine("  " + go.name + ": " + text.Replace("\n", " | "));
             }
             Console.WriteLine("panels: " + string.Join(", ", objects.Where(o => o.transform.parent != null && o.transform.parent.GetComponent<Canvas>() != null).Select(o => o.name)));
