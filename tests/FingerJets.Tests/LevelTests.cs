@@ -284,6 +284,10 @@ namespace FingerJets.Tests
             Assert.Equal(SimpleBlit.States.RUNNING, blit.state);
             Assert.Equal(blit.Progress, Find<Slider>("LoadingSlider").value);
             WaitForScene("level_1_2");
+            Game.RestartPhase();
+            WaitForScene("level_1_1");
+            Assert.Equal(GameController.GameMode.CHALLENGE, GameController.Mode);
+            Assert.Equal(0, GameController.PhaseResult.ResultCount);
             Click("PauseButton");
             Click("PauseMenu");
             WaitForScene("menu");
@@ -329,6 +333,7 @@ namespace FingerJets.Tests
             Assert.StartsWith("+", Find("Grid1").transform.Find("BonusBox/Bonus").GetComponent<TMPro.TextMeshProUGUI>().text);
             Host.Frame();
             Assert.Contains("#1", Text("Rank"));
+            Assert.True(Host.AnalyticsEvents.Last(e => e.Key == "phase-1_complete").Value.ContainsKey("phase_time"));
             foreach (var id in new[] { "ANDROID_ACHIEVEMENT_ID_07", "ANDROID_ACHIEVEMENT_ID_20", "ANDROID_ACHIEVEMENT_ID_23" })
                 Social.LoadAchievements(all => Assert.Contains(all, a => a.id == id && a.completed));
 
