@@ -117,12 +117,6 @@ namespace UnityEngine
             }
             return default(T);
         }
-        public T[] GetComponentsInParent<T>(bool includeInactive = false)
-        {
-            var list = new List<T>();
-            for (var t = transform; t != null; t = t.parent) list.AddRange(t.gameObject.GetComponents<T>());
-            return list.ToArray();
-        }
 
         public bool CompareTag(string tag) { return m_Tag == tag; }
         public void SendMessage(string methodName, object value = null) { Engine.SendMessage(this, methodName, value, true); }
@@ -155,7 +149,6 @@ namespace UnityEngine
         public T GetComponentInChildren<T>(bool includeInactive = false) { return go.GetComponentInChildren<T>(includeInactive); }
         public T[] GetComponentsInChildren<T>(bool includeInactive = false) { return go.GetComponentsInChildren<T>(includeInactive); }
         public T GetComponentInParent<T>(bool includeInactive = false) { return go.GetComponentInParent<T>(includeInactive); }
-        public T[] GetComponentsInParent<T>(bool includeInactive = false) { return go.GetComponentsInParent<T>(includeInactive); }
         public bool CompareTag(string tag) { return go.CompareTag(tag); }
         public void SendMessage(string methodName, object value = null) { go.SendMessage(methodName, value); }
         public void SendMessageUpwards(string methodName, object value = null) { go.SendMessageUpwards(methodName, value); }
@@ -184,8 +177,6 @@ namespace UnityEngine
         public Coroutine StartCoroutine(IEnumerator routine) { return Engine.StartCoroutine(this, routine); }
         public void StopAllCoroutines() { Engine.StopCoroutines(this); }
         public void Invoke(string methodName, float time) { Engine.Invoke(this, methodName, time); }
-        public void CancelInvoke() { Engine.invokes.RemoveAll(i => i.owner == this); }
-        public static void print(object message) { Debug.Log(message); }
     }
 
     public class Transform : Component, IEnumerable
@@ -248,7 +239,6 @@ namespace UnityEngine
             set { localRotation = m_Parent == null ? value : Quaternion.Inverse(m_Parent.rotation) * value; }
         }
         public Vector3 eulerAngles { get { return rotation.eulerAngles; } set { rotation = Quaternion.Euler(value); } }
-        public Vector3 localEulerAngles { get { return localRotation.eulerAngles; } set { localRotation = Quaternion.Euler(value); } }
         public Vector3 up => rotation * Vector3.up;
 
         public Vector3 TransformPoint(Vector3 p) { return position + rotation * Vector3.Scale(lossyScale, p); }

@@ -446,7 +446,6 @@ namespace UnityEngine
             DestroyNow(due.Select(d => d.Key));
             SceneManagement.SceneManager.FrameEnd();
             Input.FrameEnd();
-            Time.frameCount++;
         }
     }
 
@@ -493,6 +492,5 @@ namespace UnityEngine
         public static float realtimeSinceStartup { get; internal set; }
         public static float timeScale = 1f;
         public static float fixedDeltaTime = 0.02f;
-        public static int frameCount { get; internal set; }
     }
 }

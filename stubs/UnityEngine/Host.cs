@@ -113,7 +113,6 @@ namespace UnityEngine
             Engine.fixedAccumulator = 0;
             Time.time = Time.deltaTime = Time.unscaledDeltaTime = Time.realtimeSinceStartup = 0;
             Time.timeScale = 1f;
-            Time.frameCount = 0;
             Input.buttons.Clear();
             Input.lastButtons.Clear();
             Input.mouse = new bool[3];

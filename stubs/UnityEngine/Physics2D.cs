@@ -63,7 +63,6 @@ namespace UnityEngine
 
     public class AnchoredJoint2D : Joint2D
     {
-        public Vector2 anchor;
         public Vector2 connectedAnchor;
     }
 
@@ -81,7 +80,6 @@ namespace UnityEngine
         public Collider2D otherCollider { get; internal set; }
         public Vector2 relativeVelocity { get; internal set; }
         public GameObject gameObject => collider.gameObject;
-        public Rigidbody2D rigidbody => collider.attachedRigidbody;
     }
 
     public struct RaycastHit2D
