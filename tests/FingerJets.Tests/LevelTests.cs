@@ -450,7 +450,7 @@ namespace FingerJets.Tests
             pad.Direction = LandingController.PadDirection.LEFT;
             Host.Validate(pad);
             Assert.Equal(15f, pad.transform.eulerAngles.z, 3);
-            Assert.InRange(Find<Animator>("ElectricField").normalizedTime, 0f, 1f);
+            Assert.InRange(Find<Animator>("ElectricField").normalizedTime, 0.0001f, 1f);
         }
     }
 }
