@@ -42,7 +42,6 @@ namespace UnityEngine
         }
 
         public static void SetMouseButton(int button, bool down) { Input.mouse[button] = down; }
-        public static void SetMousePosition(Vector3 position) { Input.mousePosition = position; }
         public static void SetTouches(params Touch[] touches) { Input.touches = touches; }
         public static void SetScreen(int width, int height)
         {

@@ -13,6 +13,6 @@ public class SmokeTrigger : MonoBehaviour {
 	}
 
 	void OnTriggerExit2D(Collider2D collision){
-		if (contacts > 0) contacts--;
+		contacts--;
 	}
 }
