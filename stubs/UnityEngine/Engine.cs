@@ -18,6 +18,7 @@ namespace UnityEngine
             public object waitFor;
             public float resumeAt;
             public Coroutine handle;
+            public int steppedIn;
         }
 
         internal class Invocation
@@ -34,6 +35,7 @@ namespace UnityEngine
         internal static readonly List<Action> nextFrame = new List<Action>();
         internal static readonly List<Exception> exceptions = new List<Exception>();
         internal static int building;
+        internal static int frame;
         internal static float fixedAccumulator;
         internal static bool quit;
 
@@ -360,6 +362,7 @@ namespace UnityEngine
 
         static void Step(Routine r)
         {
+            r.steppedIn = frame;
             bool more = false;
             Run(() => more = r.body.MoveNext());
             if (!more || !routines.Contains(r))
@@ -411,6 +414,7 @@ namespace UnityEngine
         // One frame of dt seconds of real time.
         internal static void Frame(float dt)
         {
+            frame++;
             Time.unscaledDeltaTime = dt;
             Time.realtimeSinceStartup += dt;
             var scaled = dt * Time.timeScale;
@@ -429,11 +433,12 @@ namespace UnityEngine
             Time.deltaTime = scaled;
             Broadcast("Update");
             Broadcast("LateUpdate");
+            // a routine steps at most once a frame: one started in this frame resumes in the next
             foreach (var r in routines.ToList())
             {
                 if (!routines.Contains(r)) continue;
                 if (r.owner.destroyed || !r.owner.go.activeInHierarchy) { Finish(r); continue; }
-                if (!Waiting(r)) Step(r);
+                if (!Waiting(r) && r.steppedIn != frame) Step(r);
             }
             foreach (var inv in invokes.Where(i => i.due <= Time.time).ToList())
             {

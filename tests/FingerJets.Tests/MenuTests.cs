@@ -36,12 +36,16 @@ namespace FingerJets.Tests
             Click("Play");
             Assert.True(Find("WorldSelect").activeSelf);
             Assert.False(GameObject.Find("StartMenu"));
+            Host.Run(0.1f);
+            Assert.Equal(Find("WorldSelect").GetComponentInChildren<PhaseSelector>().buttonSelector.firstSelected.gameObject, Selected);
 
             Click("WorldBack");
             Click("OptionsButton");
             Press("Cancel");
             Assert.True(Find("StartMenu").activeSelf);
             Assert.Null(GameObject.Find("Options"));
+            Host.Frame();
+            Assert.Equal("Play", Selected.name);
 
             MenuController.LoadCanvas = "Stats";
             Load("menu");
