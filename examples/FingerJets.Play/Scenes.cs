@@ -179,6 +179,8 @@ namespace FingerJets.Play
                 Button("Casual", selector.transform, phaseSelector.ShowCasual, "LEVELS");
             }
             var back = Button("WorldBack", world.transform, () => mc.SwitchMenuCanvas(start), "BACK");
+            Button("PreviousPhase", world.transform, scroll.Previous, "<");
+            Button("NextPhase", world.transform, scroll.Next, ">");
             world.Add<ChapterScrollOnCancel>(c => c.exitButton = back);
             var pages = UI("Pages", world.transform);
             pages.Add<PageButtons>(p =>
@@ -293,6 +295,7 @@ namespace FingerJets.Play
                 h.ObjectivePanel = UI("ObjectivePanel", hud.transform).Add<CanvasGroup>();
                 h.FuelPanel = UI("FuelPanel", hud.transform).Add<CanvasGroup>();
             });
+            Host.Validate(hud.GetComponent<ElementDisabler>());
             UI("DebugHud", hud.transform, false).Add<DebugHudRenderer>(d =>
             {
                 d.velocityText = OldLabel("DebugVelocity", d.transform);
@@ -433,6 +436,7 @@ namespace FingerJets.Play
                 m.Torque = 1;
                 m.RampPower = 5;
                 m.EngineRampTime = 1;
+                m.EngineRamp = AnimationCurve.Linear(0, 0, 1, 1);
             });
             var explosion = Host.MarkAsset(Obj("Explosion"));
             paddle.Add<PaddlePickups>(p => p.collect = Host.MarkAsset(Obj("CollectFeedback")));
@@ -568,7 +572,11 @@ namespace FingerJets.Play
             // Electric field
             var field = Obj("ElectricField");
             field.transform.position = new Vector3(0, 20, 0);
-            field.Add<Animator>();
+            field.Add<Animator>(a =>
+            {
+                a.length = 4;
+                a.AddEvent(2f, "PlaySound");
+            });
             field.Add<ElectricField>(e =>
             {
                 e.activateSource = Audio("Activate", field.transform, 0.5f);
@@ -642,11 +650,11 @@ namespace FingerJets.Play
             var paddle = GameObject.FindWithTag("Paddle").GetComponent<PaddleState>();
             var canvas = UI("TutorialCanvas", gc.HUD.transform.parent);
             canvas.tag = "TutorialCanvas";
-            var tutorial = Obj("Tutorial");
+            var tutorial = Obj("Tutorial", canvas.transform);
             var controller = tutorial.Add<TutorialController>(c => c.closeCam = gc.GetComponentInChildren<CameraController>(true).closeCam.gameObject);
             tutorial.Add<DeactivateFromCoins>(d => d.DeactivateCoins = 8);
             GameObject Step(string name) { return Obj(name, tutorial.transform, null, false); }
-            GameObject Hint(string name, string text, bool active = false) { return Label(name, canvas.transform, text, active).gameObject; }
+            GameObject Hint(GameObject step, string name, string text) { return Label(name, step.transform, text, false).gameObject; }
 
             var goStraight = Step("GoStraight");
             var standStill = Step("StandStill");
@@ -658,9 +666,9 @@ namespace FingerJets.Play
                 g.successSound = Audio("GoStraightSuccess", goStraight.transform, 1f);
                 g.BurnTime = 2;
                 g.Objectives = 1;
-                g.GoodJob = Hint("GoodJob", "GOOD JOB!");
-                g.ThatsIt = Hint("ThatsIt", "THAT'S IT!");
-                g.LetGo = Hint("LetGo", "LET GO");
+                g.GoodJob = Hint(goStraight, "GoodJob", "GOOD JOB!");
+                g.ThatsIt = Hint(goStraight, "ThatsIt", "THAT'S IT!");
+                g.LetGo = Hint(goStraight, "LetGo", "LET GO");
                 g.NextPhase.AddListener(() => controller.SwitchChild(standStill));
             });
             standStill.Add<StandStillController>(s =>
@@ -669,9 +677,9 @@ namespace FingerJets.Play
                 s.VelocityThreshold = 1;
                 s.HoverTime = 3;
                 s.Success = Audio("StandStillSuccess", standStill.transform, 1f);
-                s.ThatsIt = Hint("HoverThatsIt", "HOLD STILL!");
-                s.GreatJob = Hint("GreatJob", "GREAT JOB!");
-                s.IndicatorNeedle = (RectTransform)UI("Needle", canvas.transform).transform;
+                s.ThatsIt = Hint(standStill, "HoverThatsIt", "HOLD STILL!");
+                s.GreatJob = Hint(standStill, "GreatJob", "GREAT JOB!");
+                s.IndicatorNeedle = (RectTransform)UI("Needle", standStill.transform).transform;
                 s.NextPhase.AddListener(() => controller.SwitchChild(angleChange));
             });
             angleChange.Add<AngleChangeController>(a =>
@@ -682,14 +690,15 @@ namespace FingerJets.Play
                 a.Target = Obj("Target", angleChange.transform).transform;
                 a.Current = Obj("Current", angleChange.transform).transform;
                 a.Paddle = paddle;
-                a.Slider = Slider("AngleSlider", canvas.transform, 0, 1, null, false);
-                a.GoodJob = Hint("AngleGoodJob", "GOOD JOB!");
-                a.ThatsIt = Hint("AngleThatsIt", "HOLD IT!");
+                a.Slider = Slider("AngleSlider", angleChange.transform, 0, 1, null, false);
+                a.GoodJob = Hint(angleChange, "AngleGoodJob", "GOOD JOB!");
+                a.ThatsIt = Hint(angleChange, "AngleThatsIt", "HOLD IT!");
                 a.GhostReticle = Obj("GhostReticle", angleChange.transform, null, false);
                 a.successNoise = Audio("AngleSuccess", angleChange.transform, 1f);
                 a.NextPhase.AddListener(() => controller.SwitchChild(freePlay));
             });
             freePlay.Add<FreePlayController>();
+            freePlay.Add<EventHelper>(e => e.OnEnabled.AddListener(controller.DisableDeadZoneHack));
             for (int i = 0; i < 3; i++) Pickup("FreeCoin" + (i + 1), "Coin", new Vector3(3 * i, 6, 0), freePlay.transform);
             controller.activeChillin = goStraight;
         }

@@ -52,14 +52,18 @@ namespace UnityEngine
         public int shortNameHash;
     }
 
-    // Keeps its parameters and the state that Play() sets. Host API: AddEvent stands in for an animation event of
-    // the clip that a trigger starts (Unity sends that message to the object when the clip reaches it).
+    // Keeps its parameters and the state that Play() sets, and plays that state's looping clip of `length` seconds
+    // while enabled. Host API: length, and AddEvent, which stands in for an animation event of the clip that a trigger
+    // starts, or of the state's clip at a time in seconds (Unity sends that message to the object when the clip
+    // reaches it).
     public class Animator : Behaviour
     {
         public readonly Dictionary<int, object> parameters = new Dictionary<int, object>();
         public int state;
         public float normalizedTime;
+        public float length;
         readonly Dictionary<int, string> events = new Dictionary<int, string>();
+        readonly List<KeyValuePair<float, string>> timedEvents = new List<KeyValuePair<float, string>>();
 
         public static int StringToHash(string name)
         {
@@ -72,6 +76,19 @@ namespace UnityEngine
         }
 
         public void AddEvent(string trigger, string message) { events[StringToHash(trigger)] = message; }
+        public void AddEvent(float time, string message) { timedEvents.Add(new KeyValuePair<float, string>(time, message)); }
+
+        void Update()
+        {
+            if (length <= 0) return;
+            var before = normalizedTime;
+            normalizedTime += Time.deltaTime / length;
+            foreach (var e in timedEvents)
+            {
+                if (Mathf.FloorToInt(normalizedTime - e.Key / length) > Mathf.FloorToInt(before - e.Key / length)) SendMessage(e.Value);
+            }
+        }
+
         public void SetBool(int id, bool value) { parameters[id] = value; }
         public void SetInteger(int id, int value) { parameters[id] = value; }
         public void SetTrigger(int id)

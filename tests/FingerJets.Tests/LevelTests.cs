@@ -53,9 +53,16 @@ namespace FingerJets.Tests
             SkipIntro();
             Body.velocity = Vector2.zero;
             Press("Left", "Right");
-            Host.Run(1f);
+            Host.Run(0.1f);
+            var start = Body.velocity.y;
+            Host.Run(0.1f);
+            var early = Body.velocity.y - start;
+            Host.Run(0.8f);
             Assert.True(Paddle.LEFT_ENGINE && Paddle.RIGHT_ENGINE);
             Assert.InRange(Paddle.FUEL, 89f, 91f);
+            var late = Body.velocity.y;
+            Host.Run(0.1f);
+            Assert.True(Body.velocity.y - late > 1.2f * early);
             Assert.True(Body.velocity.y > 5f);
             Assert.Equal(0f, Body.angularVelocity);
             Assert.True(Find("LeftEngine").activeSelf && Find("RightEngine").activeSelf);
@@ -169,6 +176,15 @@ namespace FingerJets.Tests
         {
             EnterLevel("level_1_1");
             SkipIntro();
+            var activate = Find<AudioSource>("Activate");
+            var switchedOn = 0;
+            for (int i = 0; i < 8 * 60; i++)
+            {
+                var was = activate.isPlaying;
+                Host.Frame();
+                if (activate.isPlaying && !was) switchedOn++;
+            }
+            Assert.Equal(2, switchedOn);
             Host.Hit(Paddle.gameObject, Find("Wall"), 2f);
             Assert.True(Paddle.ALIVE);
             Host.Hit(Paddle.gameObject, Find("pad"), 20f);
@@ -237,6 +253,7 @@ namespace FingerJets.Tests
             Assert.StartsWith("00:01.", Text("Timer"));
             Assert.Equal("2", Text("ObjectivesTotal"));
             Assert.Equal(1f, Find<CanvasGroup>("FuelPanel").alpha);
+            Assert.NotEqual(Color.white, Find<Image>("HudCoin1").color);
             Paddle.FUEL = 4;
             Host.Frame();
             Assert.Equal("4.00", Text("FuelText"));
@@ -420,6 +437,7 @@ namespace FingerJets.Tests
         public void PendulumSwingsAndBurns()
         {
             EnterLevel("level_1_1");
+            Assert.InRange(Find<Animator>("ElectricField").normalizedTime, 0.0001f, 1f);
             var rope = Find("Rope").transform;
             Assert.Equal(4, rope.childCount);
             Assert.Equal(new Vector3(0, -6, 0), Find("Head").transform.localPosition);
@@ -450,7 +468,6 @@ namespace FingerJets.Tests
             pad.Direction = LandingController.PadDirection.LEFT;
             Host.Validate(pad);
             Assert.Equal(15f, pad.transform.eulerAngles.z, 3);
-            Assert.InRange(Find<Animator>("ElectricField").normalizedTime, 0.0001f, 1f);
         }
     }
 }

@@ -61,7 +61,7 @@ namespace FingerJets.Tests
             Assert.Equal("Liftoff", Text("SelectionText"));
             Assert.Equal(5, Find<EventSystem>("EventSystem").pixelDragThreshold);
 
-            scroll.Next();
+            Click("NextPhase");
             Host.Run(0.5f);
             Assert.Equal(ChapterScrollControl.States.STOPPED, scroll.State);
             Assert.Equal("Live Wires", Text("SelectionText"));
@@ -75,10 +75,10 @@ namespace FingerJets.Tests
             Find<PageButton>("Page3").TriggerButton();
             Host.Run(0.5f);
             Assert.Equal(2, scroll.Selection);
-            scroll.Next();
+            Click("NextPhase");
             Host.Run(0.5f);
             Assert.Equal(0, scroll.Selection);
-            scroll.Previous();
+            Click("PreviousPhase");
             Host.Run(0.5f);
             Assert.Equal(2, scroll.Selection);
 

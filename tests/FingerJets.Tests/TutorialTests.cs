@@ -25,6 +25,10 @@ namespace FingerJets.Tests
             Press("Left", "Right");
             Host.Run(1f);
             Assert.True(Find("ThatsIt").activeSelf);
+            Time.timeScale = 0;
+            Host.Frame();
+            Assert.Null(GameObject.Find("ThatsIt"));
+            Time.timeScale = 1;
             Host.Run(1.2f);
             Assert.True(Find("GoodJob").activeSelf);
             Release("Left", "Right");
@@ -38,6 +42,7 @@ namespace FingerJets.Tests
             Assert.True(Find("HoverThatsIt").activeSelf);
             Host.Run(2.5f);
             Assert.True(Find("AngleChange").activeSelf);
+            Assert.Null(GameObject.Find("GreatJob"));
 
             var angle = Find<AngleChangeController>("AngleChange");
             for (int i = 1; i <= 5; i++)
@@ -49,6 +54,7 @@ namespace FingerJets.Tests
             Host.Run(1.1f);
             Assert.True(Find("FreePlay").activeSelf);
             Assert.Null(GameObject.Find("HUD"));
+            Assert.Equal(0f, Find<CinemachineFramingTransposer>("CloseCam").m_DeadZoneWidth);
             Assert.False(FingerJetsPrefs.TutorialCompleted);
             for (int i = 1; i <= 3; i++) Host.Touch(Paddle.gameObject, Find("FreeCoin" + i));
             Host.Frame();
