@@ -1,9 +1,11 @@
 using System;
+using System.Collections.Generic;
 using System.Globalization;
 using System.IO;
 using System.Linq;
 using TMPro;
 using UnityEngine;
+using UnityEngine.EventSystems;
 using UnityEngine.UI;
 
 namespace FingerJets.Play
@@ -12,7 +14,7 @@ namespace FingerJets.Play
     // input, typed one command a line on standard input.
     public static class Program
     {
-        const string Help = "commands: press NAME... | release NAME... | wait SECONDS | click OBJECT | set OBJECT VALUE | touch OBJECT | leave OBJECT | hit OBJECT SPEED | show";
+        const string Help = "commands: press NAME... | release NAME... | fingers X... | wait SECONDS | click OBJECT | set OBJECT VALUE | select OBJECT | drag OBJECT DX [DY] | touch OBJECT | leave OBJECT | hit OBJECT SPEED | land OBJECT | show";
 
         public static int Main(string[] args)
         {
@@ -37,7 +39,7 @@ namespace FingerJets.Play
 
         static string Command(string[] w)
         {
-            GameObject target = w.Length > 1 ? GameObject.Find(w[1]) : null;
+            GameObject target = w.Length > 1 ? GameObject.Find(string.Join(" ", w.Skip(1))) ?? GameObject.Find(w[1]) : null;
             var paddle = GameObject.FindWithTag("Paddle");
             switch (w[0])
             {
@@ -48,6 +50,12 @@ namespace FingerJets.Play
                         if (name.StartsWith("mouse") && int.TryParse(name.Substring(5), out var b) && b >= 0 && b < 3) Host.SetMouseButton(b, w[0] == "press");
                         else Host.SetButton(name, w[0] == "press");
                     }
+                    Host.Frame();
+                    return null;
+                case "fingers":
+                    var xs = Numbers(w.Skip(1));
+                    if (xs.Any(float.IsNaN)) return "fingers X...";
+                    Host.SetTouches(xs.Select((x, i) => new Touch { fingerId = i, position = new Vector2(x, Screen.height / 2f), phase = TouchPhase.Stationary }).ToArray());
                     Host.Frame();
                     return null;
                 case "wait":
@@ -75,18 +83,36 @@ namespace FingerJets.Play
                     else if (slider != null && float.TryParse(w[2], NumberStyles.Float, CultureInfo.InvariantCulture, out var v)) slider.value = v;
                     else return w[1] + " is not a toggle or a slider";
                     break;
+                case "select":
+                    EventSystem.current.SetSelectedGameObject(target);
+                    break;
+                case "drag":
+                    var module = EventSystem.current.GetComponent<PointerInputModule>();
+                    var d = Numbers(w.Skip(2));
+                    if (module == null) return "nothing takes drags in this scene";
+                    if (d.Length < 1 || d.Any(float.IsNaN)) return "drag OBJECT DX [DY]";
+                    module.Drag(target, new Vector2(d[0], d.Length > 1 ? d[1] : 0));
+                    return null;
                 case "touch":
                 case "leave":
                 case "hit":
+                case "land":
                     if (paddle == null) return "no paddle in this scene";
                     if (w[0] == "touch") Host.Touch(paddle, target);
                     else if (w[0] == "leave") Host.Leave(paddle, target);
+                    else if (w[0] == "land") Host.Land(paddle, target);
                     else if (w.Length > 2 && float.TryParse(w[2], NumberStyles.Float, CultureInfo.InvariantCulture, out var speed)) Host.Hit(paddle, target, speed);
                     else return "hit OBJECT SPEED";
                     break;
             }
             Host.Frame();
             return null;
+        }
+
+        // The words as numbers; NaN where one is not a number.
+        static float[] Numbers(IEnumerable<string> words)
+        {
+            return words.Select(x => float.TryParse(x, NumberStyles.Float, CultureInfo.InvariantCulture, out var n) ? n : float.NaN).ToArray();
         }
 
         // The screen: the scene, each active object holding a text (or a toggle, a slider), the active panels and the buttons.
@@ -103,6 +129,7 @@ namespace FingerJets.Play
             }
             Console.WriteLine("panels: " + string.Join(", ", objects.Where(o => o.transform.parent != null && o.transform.parent.GetComponent<Canvas>() != null).Select(o => o.name)));
             Console.WriteLine("buttons: " + string.Join(", ", objects.Where(o => o.GetComponent<Button>()?.interactable == true).Select(o => o.name)));
+            Console.WriteLine("selected: " + EventSystem.current?.currentSelectedGameObject?.name);
         }
     }
 }

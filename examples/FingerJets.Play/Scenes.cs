@@ -412,6 +412,9 @@ namespace FingerJets.Play
             Obj("Background").Add<ParallaxScroller>(p => p.rate = new Vector3(0.5f, 0.5f, 0));
             Obj("LevelCamera", null, "LevelCamera").Add<CinemachineVirtualCamera>();
             Obj("EventSystem").Add<EventSystem>();
+            var ground = Obj("Ground");
+            ground.transform.position = new Vector3(0, -8, 0);
+            ground.Collider(false);
             Paddle(gc, ui.transform);
             return gc;
         }
@@ -447,9 +450,10 @@ namespace FingerJets.Play
                 e.LandAudio = Audio("LandAudio", t, 0.3f);
                 e.ExplosionUpFactor = 1;
             });
-            SmokeTrigger Smoke(string name)
+            SmokeTrigger Smoke(string name, float y)
             {
                 var s = Obj(name, t);
+                s.transform.localPosition = new Vector3(0, y, 0);
                 s.Collider();
                 return s.Add<SmokeTrigger>();
             }
@@ -465,8 +469,8 @@ namespace FingerJets.Play
                 r.enableWhenDead = Obj("Dead", t, null, false);
                 r.leftEngineSmoke = Obj("LeftSmoke", t).Add<ParticleSystem>();
                 r.rightEngineSmoke = Obj("RightSmoke", t).Add<ParticleSystem>();
-                r.smokeTrigger = Smoke("SmokeTrigger");
-                r.antiSmokeTrigger = Smoke("AntiSmokeTrigger");
+                r.smokeTrigger = Smoke("SmokeTrigger", -1);
+                r.antiSmokeTrigger = Smoke("AntiSmokeTrigger", 1);
             });
             paddle.Add<PaddleEngineAudio>(a =>
             {

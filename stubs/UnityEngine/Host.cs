@@ -60,8 +60,38 @@ namespace UnityEngine
 
         // Contacts that a physics engine would report between mover and other.
         public static void Touch(GameObject mover, GameObject other) { Contact(mover, other, "OnTriggerEnter2D", null); }
-        public static void Leave(GameObject mover, GameObject other) { Contact(mover, other, "OnTriggerExit2D", null); }
+        public static void Leave(GameObject mover, GameObject other)
+        {
+            var body = mover.GetComponent<Rigidbody2D>();
+            if (body != null && body.ground == other) LiftOff(body);
+            else Contact(mover, other, "OnTriggerExit2D", null);
+        }
         public static void Hit(GameObject mover, GameObject other, float speed) { Contact(mover, other, "OnCollisionEnter2D", speed); }
+
+        // The mover sets down on ground at its speed: the collision, then its trigger parts below its centre (and the mover
+        // itself, when ground is a trigger zone) enter ground; the physics stand-in holds its body there until the body
+        // lifts off or Leave.
+        public static void Land(GameObject mover, GameObject ground)
+        {
+            var body = mover.GetComponent<Rigidbody2D>();
+            if (body.ground != null) LiftOff(body);
+            Hit(mover, ground, body.velocity.magnitude);
+            mover.transform.position = ground.transform.position;
+            body.restingParts = mover.GetComponentsInChildren<Collider2D>()
+                .Where(c => (c.isTrigger && c.transform.position.y < mover.transform.position.y) || (c.gameObject == mover && ColliderOf(ground).isTrigger))
+                .Select(c => c.gameObject).ToList();
+            foreach (var part in body.restingParts) Touch(part, ground);
+            body.ground = ground;
+            body.velocity = Vector2.zero;
+            body.angularVelocity = 0;
+        }
+
+        internal static void LiftOff(Rigidbody2D body)
+        {
+            var ground = body.ground;
+            body.ground = null;
+            foreach (var part in body.restingParts) Contact(part, ground, "OnTriggerExit2D", null);
+        }
 
         static void Contact(GameObject a, GameObject b, string message, float? speed)
         {

@@ -1,6 +1,8 @@
 // Stand-in for the Unity engine's 2D physics (UnityEngine Physics2D). Not a physics engine: bodies move by their
-// velocity and gravity; there is no collision detection: the host reports contacts (Host.Touch, Host.Leave, Host.Hit).
+// velocity and gravity; there is no collision detection: the host reports contacts (Host.Touch, Host.Leave, Host.Hit,
+// Host.Land), and a body landed on the ground rests there.
 using System;
+using System.Collections.Generic;
 using System.Linq;
 
 namespace UnityEngine
@@ -19,6 +21,8 @@ namespace UnityEngine
         public float gravityScale = 1f;
         public bool isKinematic;
         public RigidbodyConstraints2D constraints;
+        internal GameObject ground;
+        internal List<GameObject> restingParts;
 
         public void AddForce(Vector2 force, ForceMode2D mode = ForceMode2D.Force)
         {
@@ -36,6 +40,13 @@ namespace UnityEngine
         {
             if (isKinematic) return;
             velocity += Physics2D.gravity * gravityScale * dt;
+            // resting on the ground: held, until a force lifts it off
+            if (ground != null && velocity.y > 0) Host.LiftOff(this);
+            if (ground != null)
+            {
+                velocity = Vector2.zero;
+                angularVelocity = 0;
+            }
             if ((constraints & RigidbodyConstraints2D.FreezePositionX) != 0) velocity.x = 0;
             if ((constraints & RigidbodyConstraints2D.FreezePositionY) != 0) velocity.y = 0;
             if ((constraints & RigidbodyConstraints2D.FreezeRotation) != 0) angularVelocity = 0;

@@ -1,5 +1,6 @@
 // Stand-in for the Unity engine's UI (UnityEngine.UI, UnityEngine.EventSystems, UnityEngine.Events, Canvas).
-// Nothing is drawn and there is no hit-testing: the host clicks buttons and changes toggles and sliders.
+// Nothing is drawn and there is no hit-testing: the host clicks buttons, changes toggles and sliders, selects objects
+// and drags on them.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -67,6 +68,7 @@ namespace UnityEngine.EventSystems
     public class PointerEventData : BaseEventData
     {
         public Vector2 position;
+        public Vector2 pressPosition;
         public bool dragging;
         public GameObject pointerDrag;
         public PointerEventData(EventSystem eventSystem) : base(eventSystem) { }
@@ -104,14 +106,37 @@ namespace UnityEngine.EventSystems
 
     public class PointerInputModule : BaseInputModule
     {
+        // The drag begins once the pointer has moved past the event system's threshold.
         protected virtual void ProcessDrag(PointerEventData pointerEvent)
         {
-            if (!pointerEvent.dragging || pointerEvent.pointerDrag == null) return;
-            foreach (var h in pointerEvent.pointerDrag.GetComponents<IDragHandler>()) h.OnDrag(pointerEvent);
+            var target = pointerEvent.pointerDrag;
+            if (target == null) return;
+            if (!pointerEvent.dragging && Vector2.Distance(pointerEvent.position, pointerEvent.pressPosition) >= EventSystem.current.pixelDragThreshold)
+            {
+                foreach (var h in target.GetComponents<IBeginDragHandler>()) Engine.Run(() => h.OnBeginDrag(pointerEvent));
+                pointerEvent.dragging = true;
+            }
+            if (pointerEvent.dragging)
+                foreach (var h in pointerEvent.pointerDrag.GetComponents<IDragHandler>()) Engine.Run(() => h.OnDrag(pointerEvent));
         }
 
-        // Host API: a drag of the pointer, as the input module processes it.
-        public void Drag(PointerEventData pointerEvent) { ProcessDrag(pointerEvent); }
+        // Host API: a pointer drag of delta pixels that starts on the object, over a few frames, sent to the first
+        // object up from it that handles drags.
+        public void Drag(GameObject on, Vector2 delta)
+        {
+            var handler = on.transform;
+            while (handler != null && handler.GetComponent<IDragHandler>() == null) handler = handler.parent;
+            var pointerEvent = new PointerEventData(EventSystem.current) { pointerDrag = handler?.gameObject };
+            for (int step = 1; step <= 5; step++)
+            {
+                pointerEvent.position = delta * step / 5f;
+                ProcessDrag(pointerEvent);
+                Engine.Frame(Host.FrameTime);
+            }
+            if (pointerEvent.dragging)
+                foreach (var h in pointerEvent.pointerDrag.GetComponents<IEndDragHandler>()) Engine.Run(() => h.OnEndDrag(pointerEvent));
+            Engine.Frame(Host.FrameTime);
+        }
     }
 
     public class StandaloneInputModule : PointerInputModule { }
@@ -193,9 +218,14 @@ namespace UnityEngine.UI
         }
     }
 
-    public class ScrollRect : UIBehaviour
+    // Moves its content with the drag.
+    public class ScrollRect : UIBehaviour, IBeginDragHandler, IDragHandler
     {
         public RectTransform content;
+        Vector2 contentStart;
+
+        public void OnBeginDrag(PointerEventData eventData) { contentStart = content.anchoredPosition - eventData.pressPosition; }
+        public void OnDrag(PointerEventData eventData) { content.anchoredPosition = contentStart + eventData.position; }
     }
 
     public class LayoutGroup : UIBehaviour

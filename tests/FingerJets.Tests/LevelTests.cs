@@ -228,9 +228,10 @@ namespace FingerJets.Tests
         {
             EnterLevel("level_1_1");
             SkipIntro();
+            Body.velocity = new Vector2(0, -1);
+            Host.Land(Paddle.gameObject, Find("Ground"));
+            Assert.True(Paddle.ALIVE);
             Paddle.FUEL = 0;
-            Body.constraints = RigidbodyConstraints2D.FreezeAll;
-            Body.velocity = Vector2.zero;
             Host.Frame();
             Assert.True(Event("level_1_1_no_fuel"));
             Host.Run(4.5f);

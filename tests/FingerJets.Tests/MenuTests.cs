@@ -83,14 +83,10 @@ namespace FingerJets.Tests
             Assert.Equal(2, scroll.Selection);
 
             // a drag ends on the phase closest to where the content was let go
-            var ped = new PointerEventData(EventSystem.current) { dragging = true, pointerDrag = Find("WorldBack") };
-            scroll.OnBeginDrag(ped);
-            scroll.Content.anchoredPosition = new Vector2(400 - 230 - 40, 0);
             DragEnhancedInputModule.dragFocusOverride = scroll.gameObject;
-            Find<DragEnhancedInputModule>("EventSystem").Drag(ped);
+            Find<DragEnhancedInputModule>("EventSystem").Drag(Find("Swing Time"), new Vector2(190, 0));
             Assert.Null(DragEnhancedInputModule.dragFocusOverride);
             Assert.Equal("Live Wires", Text("SelectionText"));
-            scroll.OnEndDrag(ped);
             Host.Run(0.5f);
             Assert.Equal(1, scroll.Selection);
 
