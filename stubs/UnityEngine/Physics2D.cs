@@ -42,7 +42,7 @@ namespace UnityEngine
             velocity += Physics2D.gravity * gravityScale * dt;
             // resting on the ground: held, until a force lifts it off
             if (ground != null && velocity.y > 0) Host.LiftOff(this);
-            if (ground != null)
+            else if (ground != null)
             {
                 velocity = Vector2.zero;
                 angularVelocity = 0;
