@@ -623,7 +623,7 @@ namespace FingerJets.Play
                 j.BurnCam = Obj("BurnCam", head.transform, null, false);
             });
             var motor = pendulum.Add<PendulumMotor>(m => { m.body = pivot; m.headBody = headBody; });
-            pendulum.Add<AVReporter>(a => { a.Tag = "pendulum"; a.enabled = false; });
+            pendulum.Add<AVReporter>(a => a.Tag = "pendulum");
             var settings = pendulum.Add<PendulumSettings>(p =>
             {
                 p.Size = 6;

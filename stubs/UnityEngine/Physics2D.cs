@@ -1,6 +1,6 @@
 // Stand-in for the Unity engine's 2D physics (UnityEngine Physics2D). Not a physics engine: bodies move by their
-// velocity and gravity; there is no collision detection: the host reports contacts (Host.Touch, Host.Leave, Host.Hit,
-// Host.Land), and a body landed on the ground rests there.
+// velocity and gravity, their turning slowed by angular drag; there is no collision detection: the host reports
+// contacts (Host.Touch, Host.Leave, Host.Hit, Host.Land), and a body landed on the ground rests there.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -19,6 +19,7 @@ namespace UnityEngine
         public float mass = 1f;
         public float inertia = 1f;
         public float gravityScale = 1f;
+        const float AngularDrag = 0.05f; // Unity's default
         public bool isKinematic;
         public RigidbodyConstraints2D constraints;
         internal GameObject ground;
@@ -50,6 +51,7 @@ namespace UnityEngine
             if ((constraints & RigidbodyConstraints2D.FreezePositionX) != 0) velocity.x = 0;
             if ((constraints & RigidbodyConstraints2D.FreezePositionY) != 0) velocity.y = 0;
             if ((constraints & RigidbodyConstraints2D.FreezeRotation) != 0) angularVelocity = 0;
+            angularVelocity /= 1f + dt * AngularDrag;
             if (velocity.sqrMagnitude > 0) transform.position += (Vector3)(velocity * dt);
             if (angularVelocity != 0) transform.rotation = transform.rotation * Quaternion.Euler(0, 0, angularVelocity * dt);
         }

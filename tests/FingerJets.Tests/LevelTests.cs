@@ -445,8 +445,9 @@ namespace FingerJets.Tests
             Assert.Equal(600f, Find<PendulumMotor>("Pendulum").velocityThreshold);
             Assert.Equal(Find<Rigidbody2D>("Pendulum"), rope.GetChild(0).GetComponent<HingeJoint2D>().connectedBody);
             Assert.Equal(rope.GetChild(0).GetComponent<Rigidbody2D>(), rope.GetChild(1).GetComponent<HingeJoint2D>().connectedBody);
-            Host.Run(0.5f);
+            Host.Run(3.5f);
             Assert.NotEqual(0f, Find("Pendulum").transform.eulerAngles.z);
+            Assert.InRange(Find<Rigidbody2D>("Pendulum").angularVelocity, 570f, 600f);
 
             Host.Touch(rope.GetChild(1).gameObject, Find("Burner"));
             Host.Touch(rope.GetChild(2).gameObject, Find("Burner"));

@@ -44,7 +44,6 @@ namespace FingerJets.Tests
 
             var log = new StringWriter();
             System.Console.SetError(log);
-            Find<AVReporter>("Pendulum").enabled = true;
             Host.Frame();
             Assert.Contains("pendulum AV", log.ToString());
         }
