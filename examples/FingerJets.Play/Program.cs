@@ -73,6 +73,7 @@ namespace FingerJets.Play
                 case "click":
                     var button = target.GetComponent<Button>();
                     if (button == null || !button.interactable) return w[1] + " is not a button that can be clicked";
+                    if (EventSystem.current?.GetComponent<BaseInputModule>() == null) return "nothing takes clicks in this scene";
                     button.onClick.Invoke();
                     break;
                 case "set":
@@ -104,6 +105,8 @@ namespace FingerJets.Play
                     else if (w.Length > 2 && float.TryParse(w[2], NumberStyles.Float, CultureInfo.InvariantCulture, out var speed)) Host.Hit(paddle, target, speed);
                     else return "hit OBJECT SPEED";
                     break;
+                default:
+                    return Help;
             }
             Host.Frame();
             return null;

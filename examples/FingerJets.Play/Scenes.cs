@@ -345,7 +345,7 @@ namespace FingerJets.Play
             gc.phaseResultPanel = phaseResult.Add<PhaseResultPanel>(r =>
             {
                 var t = phaseResult.transform;
-                r.coinText = Label("CoinText", t);
+                r.coinText = Label("CoinText", t, "COINS");
                 r.resultText = Label("PhaseResultText", t, "PHASE COMPLETE");
                 r.phaseText = Label("PhaseText", t);
                 r.recordText = Label("PhaseRecordText", t);
@@ -411,7 +411,9 @@ namespace FingerJets.Play
             mainCamera.Add<CinemachineBrain>();
             Obj("Background").Add<ParallaxScroller>(p => p.rate = new Vector3(0.5f, 0.5f, 0));
             Obj("LevelCamera", null, "LevelCamera").Add<CinemachineVirtualCamera>();
-            Obj("EventSystem").Add<EventSystem>();
+            var events = Obj("EventSystem");
+            events.Add<EventSystem>();
+            events.Add<StandaloneInputModule>();
             var ground = Obj("Ground");
             ground.transform.position = new Vector3(0, -8, 0);
             ground.Collider(false);
@@ -607,13 +609,13 @@ namespace FingerJets.Play
             pendulum.transform.position = new Vector3(-20, 10, 0);
             var pivot = pendulum.Add<Rigidbody2D>(b => { b.gravityScale = 0; b.constraints = RigidbodyConstraints2D.FreezePosition; });
             var link = Host.MarkAsset(Obj("Link"));
-            link.Add<Rigidbody2D>(b => { b.gravityScale = 0; b.constraints = RigidbodyConstraints2D.FreezePosition; });
+            link.Add<Rigidbody2D>();
             link.Add<HingeJoint2D>();
             link.Collider();
             link.Add<BurnableLink>();
             var rope = Obj("Rope", pendulum.transform).Add<Rope>(r => r.LinkPrefab = link);
             var head = Obj("Head", pendulum.transform);
-            var headBody = head.Add<Rigidbody2D>(b => { b.gravityScale = 0; b.constraints = RigidbodyConstraints2D.FreezePosition; });
+            var headBody = head.Add<Rigidbody2D>(b => b.constraints = RigidbodyConstraints2D.FreezePosition);
             head.Collider();
             var headJoint = Obj("HeadJoint", head.transform).Add<FixedJoint2D>();
             head.Add<BurnableJoint>(j =>

@@ -82,6 +82,7 @@ public partial class LevelResult
 
 		// Check for coins
 		if( result.coins > old_result.coins ) return true;
+		if( result.coins < old_result.coins ) return false;
 
 		if( result.fuel > old_result.fuel ) return true;
 

@@ -8,7 +8,7 @@ public static class Rigidbody2DExtension
   public static void AddExplosionForce(this Rigidbody2D body, float explosionForce, Vector3 explosionPosition, float explosionRadius)
   {
     Vector3 distDir = body.transform.position - explosionPosition;
-    float wearoff = 1 - (distDir.magnitude / explosionRadius);
+    float wearoff = Mathf.Max(0, 1 - (distDir.magnitude / explosionRadius));
     body.AddForce(distDir.normalized * explosionForce * wearoff, ForceMode2D.Impulse);
   }
 
@@ -18,7 +18,7 @@ public static class Rigidbody2DExtension
   public static void AddExplosionForce(this Rigidbody2D body, float explosionForce, Vector3 explosionPosition, float explosionRadius, float upliftModifier)
   {
     Vector3 distDir = body.transform.position - explosionPosition;
-    float wearoff = 1 - (distDir.magnitude / explosionRadius);
+    float wearoff = Mathf.Max(0, 1 - (distDir.magnitude / explosionRadius));
     var baseForce = distDir.normalized * explosionForce * wearoff;
 
     float upliftWearoff = 1 - upliftModifier / explosionRadius;

@@ -1,6 +1,7 @@
 // Stand-in for the Unity engine's 2D physics (UnityEngine Physics2D). Not a physics engine: bodies move by their
-// velocity and gravity, their turning slowed by angular drag; there is no collision detection: the host reports
-// contacts (Host.Touch, Host.Leave, Host.Hit, Host.Land), and a body landed on the ground rests there.
+// velocity and gravity, their turning slowed by angular drag; an enabled joint holds its body in place while the body
+// it hangs from is held; there is no collision detection: the host reports contacts (Host.Touch, Host.Leave,
+// Host.Hit, Host.Land), and a body landed on the ground rests there.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -35,6 +36,9 @@ namespace UnityEngine
             angularVelocity += torque / inertia * Mathf.Rad2Deg * (mode == ForceMode2D.Impulse ? 1f : Time.fixedDeltaTime);
         }
 
+        bool Held => (constraints & RigidbodyConstraints2D.FreezePosition) == RigidbodyConstraints2D.FreezePosition
+            || GetComponent<Joint2D>() is Joint2D joint && joint.enabled && joint.connectedBody != null && joint.connectedBody.Held;
+
         public bool IsSleeping() { return velocity.sqrMagnitude == 0f && angularVelocity == 0f; }
 
         internal void Step(float dt)
@@ -50,6 +54,7 @@ namespace UnityEngine
             }
             if ((constraints & RigidbodyConstraints2D.FreezePositionX) != 0) velocity.x = 0;
             if ((constraints & RigidbodyConstraints2D.FreezePositionY) != 0) velocity.y = 0;
+            if (Held) velocity = Vector2.zero;
             if ((constraints & RigidbodyConstraints2D.FreezeRotation) != 0) angularVelocity = 0;
             angularVelocity /= 1f + dt * AngularDrag;
             if (velocity.sqrMagnitude > 0) transform.position += (Vector3)(velocity * dt);

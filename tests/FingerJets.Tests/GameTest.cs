@@ -5,6 +5,7 @@ using System.Reflection;
 using FingerJets.Play;
 using TMPro;
 using UnityEngine;
+using UnityEngine.EventSystems;
 using UnityEngine.UI;
 
 [assembly: Xunit.CollectionBehavior(DisableTestParallelization = true)]
@@ -78,6 +79,7 @@ namespace FingerJets.Tests
         {
             var button = Find<Button>(name);
             Xunit.Assert.True(button.interactable, name + " is not interactable");
+            Xunit.Assert.NotNull(EventSystem.current.GetComponent<BaseInputModule>());
             button.onClick.Invoke();
             Host.Frame();
         }

@@ -346,6 +346,7 @@ namespace FingerJets.Tests
             Assert.Equal(result.Results.Sum(r => r.time) + result.bonusTime.Sum(), result.time, 3);
             Assert.Equal(FJUtils.FormatTime(result.time), Text("PhaseTimeValue"));
             Assert.Equal("Phase 1", Text("PhaseText"));
+            Assert.Equal("30", Text("CoinValue"));
             Assert.Equal("* NEW GOLD RECORD *", Text("PhaseRecordText"));
             Assert.Equal("1-1", Find("Grid1").transform.Find("Level").GetComponent<TMPro.TextMeshProUGUI>().text);
             Assert.StartsWith("+", Find("Grid1").transform.Find("BonusBox/Bonus").GetComponent<TMPro.TextMeshProUGUI>().text);
@@ -354,6 +355,11 @@ namespace FingerJets.Tests
             Assert.True(Host.AnalyticsEvents.Last(e => e.Key == "phase-1_complete").Value.ContainsKey("phase_time"));
             foreach (var id in new[] { "ANDROID_ACHIEVEMENT_ID_07", "ANDROID_ACHIEVEMENT_ID_20", "ANDROID_ACHIEVEMENT_ID_23" })
                 Social.LoadAchievements(all => Assert.Contains(all, a => a.id == id && a.completed));
+            var panel = Find<PhaseResultPanel>("PhaseResultPanel");
+            panel.result.ResultCount = 5;
+            panel.UpdateResult();
+            Assert.Equal(new[] { "1-1", "1-2", "1-3", "1-4", "1-5" }, Enumerable.Range(1, 6).Select(i => Find("Grid" + i).transform.Find("Level"))
+                .Where(level => level.gameObject.activeSelf).Select(level => level.GetComponent<TMPro.TextMeshProUGUI>().text));
 
             Click("PhaseLeaderboard");
             WaitForScene("menu");
@@ -460,6 +466,9 @@ namespace FingerJets.Tests
             Assert.True(Find("BurnEffects").activeSelf);
             Host.Run(5.1f);
             Assert.Null(GameObject.Find("BurnEffects"));
+            Assert.True(Find<Rigidbody2D>("Head").velocity.y < 0);
+            Assert.True(rope.GetChild(3).GetComponent<Rigidbody2D>().velocity.y < 0);
+            Assert.Equal(Vector2.zero, rope.GetChild(0).GetComponent<Rigidbody2D>().velocity);
 
             var ellipse = Find<EllipseRenderer>("Ellipse");
             Assert.Equal(13, Find<LineRenderer>("Ellipse").positionCount);

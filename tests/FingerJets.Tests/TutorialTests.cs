@@ -38,9 +38,9 @@ namespace FingerJets.Tests
             var body = Paddle.GetComponent<Rigidbody2D>();
             body.constraints = RigidbodyConstraints2D.FreezeAll;
             body.velocity = Vector2.zero;
-            Host.Run(2f);
-            Assert.True(Find("HoverThatsIt").activeSelf);
             Host.Run(2.5f);
+            Assert.True(Find("HoverThatsIt").activeSelf);
+            Host.Run(4f);
             Assert.True(Find("AngleChange").activeSelf);
             Assert.Null(GameObject.Find("GreatJob"));
 

@@ -8,6 +8,8 @@ public class BurnableJoint : MonoBehaviour
 
     void OnTriggerEnter2D(Collider2D obj)
     {
+        if (!enabled)
+            return;
         var myjoint = GetComponentInChildren<FixedJoint2D>();
         myjoint.enabled = false;
 

@@ -397,7 +397,7 @@ public class ChapterScrollControl : MonoBehaviour, IDragHandler, IBeginDragHandl
             {
                 var newDimension = GetDimension(rect.anchoredPosition);
                 var pos = Content.anchoredPosition;
-                pos.x = max - newDimension;
+                SetDimension(ref pos, max - newDimension);
                 Content.anchoredPosition = pos;
             }
         }

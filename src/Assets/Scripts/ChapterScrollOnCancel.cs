@@ -18,7 +18,7 @@ public class ChapterScrollOnCancel : MonoBehaviour
     // Update is called once per frame
     void Update()
     {
-        if (Input.GetButtonUp("Cancel"))
+        if (Input.GetButtonUp(input))
         {
             
             if (csc.Selection != screenNum)

@@ -148,7 +148,7 @@ public class PhaseResultPanel : MonoBehaviour
 
     phaseText.text = string.Format("Phase {0}", result.Phase_name);
 
-    coinText.text = string.Format("{0}", result.coins);
+    coinValue.text = string.Format("{0}", result.coins);
     timeValue.text = FormatTime(result.time);
     fuelValue.text = string.Format("{0:F2}", result.fuel);
 
@@ -222,7 +222,7 @@ public class PhaseResultPanel : MonoBehaviour
       }
       else if (i < arrayCenter + levelsPerColumn)
       {
-        gridOrder[i] = levelsPerColumn + i - arrayCenter;
+        gridOrder[i] = levelsPerColumn + remainingLevels + i - arrayCenter;
       }
       else
       {

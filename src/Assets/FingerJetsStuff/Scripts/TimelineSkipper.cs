@@ -44,6 +44,7 @@ public class TimelineSkipper : MonoBehaviour
         if(director.time >= skips[skip])
         {
             skip++;
+            down = false;
         }
         else if(down)
         {

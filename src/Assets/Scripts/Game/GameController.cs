@@ -206,7 +206,7 @@ public class GameController : MonoBehaviour {
                     { "phase_fuel", PhaseResult.fuel },
                     { "phase_time", PhaseResult.time },
                     { "phase_trophy", PhaseResult.trophy.ToString() },
-                    { "is_record", (old_result == null || result > old_result)}, 
+                    { "is_record", (old_phase_result == null || PhaseResult > old_phase_result)}, 
                 });
 
                 yield return null;

@@ -112,7 +112,7 @@ public class PaddleExploder : ComponentStateBehaviour<PaddleState> {
         {
 
             var options = new Dictionary<string, object>() { { "velocity", velocity } };
-            LevelEvent.Trigger("explode_" + reason);
+            LevelEvent.Trigger("explode_" + reason, options);
             triggeredAnalytic = true;
             return true;
         }

@@ -43,7 +43,7 @@ public class PaddlePickups : ComponentStateBehaviour<PaddleState> {
 			audioSource.transform.SetParent (transform);
 			var source = audioSource.GetComponent<AudioSource> ();
 			source.Play ();
-			Destroy (source, source.clip.length);
+			Destroy (source.gameObject, source.clip.length);
 		}
 
 		item.SetActive (false);

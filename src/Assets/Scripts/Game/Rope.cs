@@ -10,7 +10,7 @@ public class Rope : MonoBehaviour {
 
 	void Awake () {
 		// links are children, each hanging from the one above by a hinge
-		var above = GetComponentInParent<Rigidbody2D> ();
+		var above = transform.childCount > 0 ? transform.GetChild (transform.childCount - 1).GetComponent<Rigidbody2D> () : GetComponentInParent<Rigidbody2D> ();
 		for (int i = transform.childCount; i < links; i++) {
 			var link = Instantiate (LinkPrefab, transform);
 			link.transform.localPosition = new Vector3 (0, -i - 1, 0);

@@ -19,6 +19,7 @@ public class BGMusicPlayer : MonoBehaviour
     {
         if (instance) {
             DestroyObject(this.gameObject);
+            return;
         } else {
             instance = this;
             transform.parent = null;

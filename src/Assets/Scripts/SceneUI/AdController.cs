@@ -48,6 +48,11 @@ public class AdController : MonoBehaviour
 		Time.timeScale = 1;
 	}
 
+    void OnDestroy()
+    {
+        RemoteSettings.Updated -= RemoteSettingsUpdated;
+    }
+
     void RemoteSettingsUpdated()
     {
         RandomChance = RemoteSettings.GetFloat("AdvertisementChance");

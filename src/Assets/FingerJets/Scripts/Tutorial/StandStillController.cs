@@ -53,7 +53,7 @@ public class StandStillController : MonoBehaviour
 		switch (state)
 		{
 			case State.STARTING:
-				if (Time.time > 2f)
+				if (Time.time - transitionTime > 2f)
 				{
 					state = State.WAITING;
 					transitionTime = Time.time;
