@@ -273,16 +273,16 @@ public class PhaseResultPanel : MonoBehaviour
         gridBonusText[i].transform.parent.gameObject.SetActive(true);
       }
 
-      Color gridCoinRecordColor = Color.white;
+      Color gridLevelRecordColor = Color.white;
       Color gridSecondsRecordColor = Color.white;
-      Color gridFuelRecordColor = Color.white;
+      Color gridCoinRecordColor = Color.white;
 
       bool valid_old_result = old_level_result != null && old_level_result.scene_name != string.Empty;
       if (valid_old_result == true)
       {
         if (level_result > old_level_result)
         {
-          gridCoinRecordColor = recordText.color;
+          gridLevelRecordColor = recordText.color;
         }
 
         if (level_result.time < old_level_result.time)
@@ -292,17 +292,17 @@ public class PhaseResultPanel : MonoBehaviour
 
         if (level_result.coins > old_level_result.coins)
         {
-          gridFuelRecordColor = recordText.color;
+          gridCoinRecordColor = recordText.color;
         }
       }
       else
       {
-        gridCoinRecordColor = recordText.color;
+        gridLevelRecordColor = recordText.color;
       }
 
       gridTimeText[i].color = gridSecondsRecordColor;
-      gridLevelText[i].color = gridCoinRecordColor;
-      gridCoinText[i].color = gridFuelRecordColor;
+      gridLevelText[i].color = gridLevelRecordColor;
+      gridCoinText[i].color = gridCoinRecordColor;
 
     }
   }
