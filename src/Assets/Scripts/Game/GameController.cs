@@ -85,7 +85,7 @@ public class GameController : MonoBehaviour {
                     int index = Phase.CurrentIndex();
                     var res = PhaseResult.Results[index];
                     if (res != null) {
-                        time = PhaseResult.Results[Phase.CurrentIndex()].time;
+                        time = res.time;
                     } else {
                         time = paddle.ELAPSED;
                     }
@@ -184,7 +184,7 @@ public class GameController : MonoBehaviour {
                     var leaderboardName = string.Format("phase_{0}_{1}", GameController.Phase.PhaseNumber, PhaseResult.trophy.ToString()).ToLower();
                     var board = LeaderboardHandler.GetBoardFromName(leaderboardName);
 
-                    phaseResultPanel.rank = -2;
+                    phaseResultPanel.rank = (int) PhaseResultPanel.Rank.LOADING;
                     if(board != null) {
                         LeaderboardHandler.Instance.ReportScore((LeaderboardHandler.Leaderboard)board, PhaseResult.time, (v) => {
                             if(v) {
@@ -195,7 +195,7 @@ public class GameController : MonoBehaviour {
                         });
                     }
                 } else {
-                    phaseResultPanel.rank = 0;
+                    phaseResultPanel.rank = (int) PhaseResultPanel.Rank.NONE;
                 }
                 phaseResultPanel.UpdateResult();
 
