@@ -202,8 +202,8 @@ public class GameSave {
     public bool AddLevelResult (LevelResult result) {
         var dict = GetLevelResultsForTrophy (result.trophy);
         var trophy_record = AddLevelResultToDict (dict, result);
-        var record_record = AddLevelResultToDict (LevelResults, result);
-        return trophy_record || record_record;
+        var level_record = AddLevelResultToDict (LevelResults, result);
+        return trophy_record || level_record;
     }
 
     //
@@ -223,7 +223,6 @@ public class GameSave {
     }
 
     public int GetNumberStat (FJStat key, string installID) {
-        int value;
         Dictionary<FJStat, int> install;
         try {
             install = NumberStats[installID];
@@ -233,8 +232,7 @@ public class GameSave {
             return 0;
         }
         try {
-            value = install[key];
-            return value;
+            return install[key];
         }
         catch (KeyNotFoundException) {
             // If key hasn't been incremented yet, return 0
