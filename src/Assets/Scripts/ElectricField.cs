@@ -11,15 +11,15 @@ public class ElectricField : MonoBehaviour
     // Start is called before the first frame update
     void Start()
     {
-        var animator1 = GetComponent<Animator>();
-        var stateInfo = animator1.GetCurrentAnimatorStateInfo(0);
+        animator = GetComponent<Animator>();
+        var stateInfo = animator.GetCurrentAnimatorStateInfo(0);
         if (RandStart)
         {
-            animator1.Play(stateInfo.fullPathHash, -1, Random.Range(0, 1f));
+            animator.Play(stateInfo.fullPathHash, -1, Random.Range(0, 1f));
         }
         else
         {
-            animator1.Play(stateInfo.fullPathHash, -1, FracStart);
+            animator.Play(stateInfo.fullPathHash, -1, FracStart);
         }
     }
 
