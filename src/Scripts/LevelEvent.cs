@@ -48,7 +48,7 @@ public static class LevelEvent
 			firstEventData.Add( pair.Key, pair.Value );
 		}
 
-		var result = Analytics.CustomEvent( eventName, firstEventData );
+		Analytics.CustomEvent( eventName, firstEventData );
 	}
 
 }

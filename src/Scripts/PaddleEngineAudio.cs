@@ -121,7 +121,6 @@ public class PaddleEngineAudio : ComponentStateBehaviour<PaddleState>
                 // only update pan if moving past the interl clip
                 if( audioSourceIntro.volume < StartupPanCutoff )
                 {
-                    float pan = GetPan();
                     audioSourceIntro.panStereo = audioSourceLoop.panStereo = GetPan();
                 }
                 else

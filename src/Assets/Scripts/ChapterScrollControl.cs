@@ -333,7 +333,6 @@ public class ChapterScrollControl : MonoBehaviour, IDragHandler, IBeginDragHandl
     {
         ShowOption(rects[Selection]);
         State = States.LERPING;
-        int oldSelection = Selection;
         Selection = index;
     }
     

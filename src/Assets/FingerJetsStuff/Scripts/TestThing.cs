@@ -1,6 +1,5 @@
 using UnityEngine;
 using UnityEngine.Events;
-using UnityEngine.EventSystems;
 
 public class TestThing : MonoBehaviour
 {
@@ -17,7 +16,6 @@ public class TestThing : MonoBehaviour
     // Update is called once per frame
     void Update()
     {
-        PointerEventData pointer = new PointerEventData(EventSystem.current);
         if (Input.GetMouseButton(0) && !ClickUtil.IsPointerOverUI(0))
         {
             OnClick?.Invoke();

@@ -149,10 +149,7 @@ public class StatsHandler : MonoBehaviour
 
 	void AfterUpdate(FJStat stat, int amount)
 	{
-		var statInfo = StatInfo[stat];
-
 		var statAchievements = StatAchievements.Where(statAch => statAch.stat == stat);
-		var statName = statInfo.ExternalName;
 		foreach (var statAchievement in statAchievements)
 		{
 			if(statAchievement.triggered)

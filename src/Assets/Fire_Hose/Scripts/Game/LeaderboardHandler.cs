@@ -152,7 +152,6 @@ public class LeaderboardHandler : MonoBehaviour
                 Social.LoadUsers(ids, usersResult => {
                     var scores = new Score_t[iboard.scores.Length];
                     for(var i = 0; i < scores.Length; i++) {
-                        var displayScore = FormatScore(iboard.scores[i].value);
                         scores[i] = new Score_t(iboard.scores[i], usersResult[i]);
                     }
                     Score_t localUserScore = null;
