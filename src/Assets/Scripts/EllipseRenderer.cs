@@ -24,7 +24,7 @@ public class EllipseRenderer : MonoBehaviour {
 	void CalculateEllipse() {
 		points = new Vector3[segments + 1];
 		for (int i = 0; i < segments; i++) {
-			float progress = (float)i / (float)segments;
+			float progress = (float)i / segments;
 			points[i] = ellipse.Evaluate(progress);		
 		}
 		points[segments] = points[0];

@@ -164,7 +164,7 @@ public class StatsHandler : MonoBehaviour
 			}
 			else
 			{
-				var progress = (double) amount / (double) statAchievement.threshold * 100.0;
+				var progress = (double) amount / statAchievement.threshold * 100.0;
 				
 				AchievementHandler.Instance.ReportProgress(statAchievement.achievement, progress);
 			}
